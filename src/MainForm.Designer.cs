@@ -7,7 +7,7 @@ namespace MicrDecoder;
 //  MainForm – designer-generated UI initialisation
 // ============================================================
 
-partial class MainForm
+partial class MainForm : Form
 {
     // ----------------------------------------------------------
     //  Panels / major containers
@@ -309,6 +309,8 @@ partial class MainForm
                 ForeColor = Color.FromArgb(200, 200, 218),
                 SelectionBackColor = Color.FromArgb(40, 60, 100),
                 SelectionForeColor = Color.White,
+                // Mono, unlike .NET, does not fill a missing cell font from the grid's Font.
+                Font = new Font("Consolas", 9f),
                 Padding = new Padding(6, 3, 6, 3),
             },
             ColumnHeadersDefaultCellStyle = new DataGridViewCellStyle

@@ -1,0 +1,16 @@
+namespace MicrDecoder;
+
+// ============================================================
+//  Program – entry point
+// ============================================================
+
+internal static class Program
+{
+    [STAThread]
+    private static void Main()
+    {
+        Application.EnableVisualStyles();
+        Application.SetCompatibleTextRenderingDefault(false);
+        Application.Run(new MainForm());
+    }
+}
