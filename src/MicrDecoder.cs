@@ -81,7 +81,7 @@ internal static class MicrDecoder
         string serial = "", routing = parts[1], amount = "", rest = parts[2];
         if (parts[0].Length > 0)
         {
-            if (!parts[0].EndsWith("/") || !IsDigits(parts[0].TrimEnd('/')))
+            if (!Regex.IsMatch(parts[0], @"^\d+/$"))
             {
                 result.Errors.Add("Before the transit field only a serial number and its on-us symbol ⑈ may stand.");
                 return;
@@ -188,7 +188,7 @@ internal static class MicrDecoder
             parts.Length != 3 ? $"The transit field must stand between two transit symbols ⑆; {parts.Length - 1} found." :
             !Regex.IsMatch(parts[0], @"^/\d+/$") ? "The cheque number must stand between two on-us symbols ⑈ before the transit field." :
             !Regex.IsMatch(parts[1], @"^\d+-\d+$") ? "The transit field must be the transit number, a dash ⑉ and the institution number (0TTTT-III)." :
-            !parts[2].EndsWith("/") || !IsDashedDigits(parts[2].TrimEnd('/')) ? "The account number after the transit field must be digits, with dashes ⑉ only between them, closed by an on-us symbol ⑈." :
+            !Regex.IsMatch(parts[2], @"^\d+(-\d+)*/$") ? "The account number after the transit field must be digits, with dashes ⑉ only between them, closed by an on-us symbol ⑈." :
             null;
         if (fault is not null)
         {

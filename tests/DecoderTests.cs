@@ -47,6 +47,7 @@ public class DecoderTests
 
     [Theory]
     [InlineData("|021000021|12A4x/", "'A' 'x'", 0)]
+    [InlineData("12//|021000021|123456/", "only a serial number and its on-us symbol", 0)]
     [InlineData("|021000021|123456", "on-us symbol ⑈ after the account number is missing", 0)]
     [InlineData("|0000012500$021000021|123456/", "Only digits may stand between the transit symbols", 0)]
     [InlineData("|021000021|0000012500$123456/", "only on a business check", 0)]
@@ -88,6 +89,7 @@ public class DecoderTests
     [Theory]
     [InlineData("/196/|05402-004|0000012500$508372-8/", "'$'")]
     [InlineData("/196/|05402004|508372-8/", "transit number, a dash ⑉ and the institution number")]
+    [InlineData("/196/|05402-004|508372-8//", "closed by an on-us symbol")]
     [InlineData("/196/|15402-004|508372-8/", "5 digits starting with 0; 15402 found")]
     [InlineData("/196/|05402-0041|508372-8/", "8 digits in all; 9 found")]
     [InlineData("/123456789/|05402-004|508372-8/", "cheque number must be 1 to 8 digits; 9 found")]
