@@ -147,6 +147,8 @@ public sealed class MainFormTests : IDisposable
         Form? about = null;
         EventHandler closeAbout = (s, e) =>
         {
+            // Idle can fire again after the dialog closes; the first one found is kept.
+            if (about is not null) return;
             about = Application.OpenForms.OfType<AboutForm>().FirstOrDefault(f => f.Visible);
             about?.Controls.OfType<Button>().Single(b => b.Text == "Close").PerformClick();
         };
