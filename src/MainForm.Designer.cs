@@ -144,14 +144,19 @@ partial class MainForm : Form
             Color[] stripes = { Color.FromArgb(178, 34, 52), Color.White, Color.FromArgb(178, 34, 52), Color.White, Color.FromArgb(178, 34, 52), Color.White };
             int sh = h / stripes.Length;
             for (int i = 0; i < stripes.Length; i++)
-                g.FillRectangle(new SolidBrush(stripes[i]), x, y + i * sh, w, sh + 1);
+            {
+                using var stripeBrush = new SolidBrush(stripes[i]);
+                g.FillRectangle(stripeBrush, x, y + i * sh, w, sh + 1);
+            }
             // Blue canton
-            g.FillRectangle(new SolidBrush(Color.FromArgb(60, 59, 110)), x, y, 10, 8);
+            using var cantonBrush = new SolidBrush(Color.FromArgb(60, 59, 110));
+            g.FillRectangle(cantonBrush, x, y, 10, 8);
             // Stars (tiny dots)
             for (int r = 0; r < 2; r++)
                 for (int c = 0; c < 3; c++)
                     g.FillRectangle(Brushes.White, x + 1 + c * 3, y + 1 + r * 3, 1, 1);
-            g.DrawRectangle(new Pen(Color.FromArgb(80, 80, 80), 0.5f), x, y, w - 1, h - 1);
+            using var borderPen = new Pen(Color.FromArgb(80, 80, 80), 0.5f);
+            g.DrawRectangle(borderPen, x, y, w - 1, h - 1);
         };
 
         // Draw small flag next to Canada radio
@@ -160,7 +165,7 @@ partial class MainForm : Form
             var rb = (RadioButton)s!;
             int x = 22, y = (rb.Height - 14) / 2, w = 22, h = 14;
             var g = pe.Graphics;
-            var redBrush = new SolidBrush(Color.FromArgb(255, 0, 0));
+            using var redBrush = new SolidBrush(Color.FromArgb(255, 0, 0));
             var whiteBrush = Brushes.White;
             // Red background
             g.FillRectangle(redBrush, x, y, w, h);
@@ -173,7 +178,8 @@ partial class MainForm : Form
             g.FillRectangle(redBrush, lx + 2, ly - 2, 2, 2);
             g.FillRectangle(redBrush, lx - 1, ly + 1, 4, 2);
             g.FillRectangle(redBrush, lx, ly - 4, 2, 2);
-            g.DrawRectangle(new Pen(Color.FromArgb(80, 80, 80), 0.5f), x, y, w - 1, h - 1);
+            using var borderPen = new Pen(Color.FromArgb(80, 80, 80), 0.5f);
+            g.DrawRectangle(borderPen, x, y, w - 1, h - 1);
         };
 
         panelCountry.Controls.AddRange(new Control[] { lblCountryTitle, rbUS, rbCanadian });
@@ -443,7 +449,8 @@ partial class MainForm : Form
             var ls = e.Graphics.MeasureString(label, tf);
             float gy = (r.Height - ts.Height - ls.Height) / 2f;
             e.Graphics.DrawString(glyph, gf, Brushes.White, (r.Width - ts.Width) / 2f, gy);
-            e.Graphics.DrawString(label, tf, new SolidBrush(Color.FromArgb(190, 200, 220)), (r.Width - ls.Width) / 2f, gy + ts.Height);
+            using var labelBrush = new SolidBrush(Color.FromArgb(190, 200, 220));
+            e.Graphics.DrawString(label, tf, labelBrush, (r.Width - ls.Width) / 2f, gy + ts.Height);
         };
 
         return btn;

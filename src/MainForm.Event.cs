@@ -97,9 +97,10 @@ partial class MainForm
             ShowBanner("Please enter a MICR line before decoding.", 
                        Color.FromArgb(220, 80, 70),
                        Color.FromArgb(50, 18, 18));
-            // The result panel is shown so the error banner is visible, but the grid is emptied
-            // and the errors area hidden so no earlier decode stays on screen.
+            // The result panel is shown so the error banner is visible, but the labels and grid
+            // are emptied and the errors area hidden so no earlier decode stays on screen.
             panelResult.Visible = true;
+            lblCountry.Text = lblCheckType.Text = lblNormalized.Text = "";
             gridFields.Rows.Clear();
             panelErrors.Visible = false;
             return;

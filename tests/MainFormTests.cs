@@ -57,6 +57,8 @@ public sealed class MainFormTests : IDisposable
     [Fact]
     public void DecodingBlankInputAsksForALine()
     {
+        Input.Text = "|021000021|123456789/";
+        Get<Button>("btnDecode").PerformClick();
         Input.Text = "   ";
         Get<Button>("btnDecode").PerformClick();
 
@@ -64,6 +66,10 @@ public sealed class MainFormTests : IDisposable
         Assert.Equal("Please enter a MICR line before decoding.", Get<Label>("lblValidity").Text);
         Assert.Empty(Get<DataGridView>("gridFields").Rows);
         Assert.False(Get<Panel>("panelErrors").Visible);
+        // Nothing of the earlier decode stays beside the error.
+        Assert.Equal("", Get<Label>("lblCountry").Text);
+        Assert.Equal("", Get<Label>("lblCheckType").Text);
+        Assert.Equal("", Get<Label>("lblNormalized").Text);
     }
 
     [Fact]
