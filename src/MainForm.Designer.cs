@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using System.Drawing.Drawing2D;
 
 namespace MicrDecoder;
 
@@ -166,11 +165,10 @@ partial class MainForm : Form
             int x = 22, y = (rb.Height - 14) / 2, w = 22, h = 14;
             var g = pe.Graphics;
             using var redBrush = new SolidBrush(Color.FromArgb(255, 0, 0));
-            var whiteBrush = Brushes.White;
             // Red background
             g.FillRectangle(redBrush, x, y, w, h);
             // White centre band
-            g.FillRectangle(whiteBrush, x + 5, y, 12, h);
+            g.FillRectangle(Brushes.White, x + 5, y, 12, h);
             // Maple leaf (simplified — red triangle cluster)
             int lx = x + 11, ly = y + h / 2;
             g.FillRectangle(redBrush, lx, ly - 1, 2, 2);
