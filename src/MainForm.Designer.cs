@@ -98,7 +98,7 @@ partial class MainForm : Form
         // ---- Status bar ----
         statusStrip = new StatusStrip { BackColor = Color.FromArgb(15, 15, 20) };
         statusLabel = new ToolStripStatusLabel { Text = "Select country, enter a MICR line, and click Decode.", ForeColor = Color.FromArgb(160, 160, 180), Font = new Font("Segoe UI", 8.5f) };
-        var sp = new ToolStripStatusLabel { Spring = true };
+        var spacer = new ToolStripStatusLabel { Spring = true };
         statusWebLink = new ToolStripStatusLabel {
             Text = "melnedor.com",
             ForeColor = Color.FromArgb(100, 150, 210),
@@ -112,7 +112,7 @@ partial class MainForm : Form
             try { Process.Start(new ProcessStartInfo { FileName = "https://melnedor.com", UseShellExecute = true }); }
             catch { }
         };
-        statusStrip.Items.AddRange(new ToolStripItem[] { statusLabel, sp, statusWebLink });
+        statusStrip.Items.AddRange(new ToolStripItem[] { statusLabel, spacer, statusWebLink });
 
         // ---- Top toolbar ----
         panelTop = new Panel { Dock = DockStyle.Top, Height = 52, BackColor = Color.FromArgb(18, 18, 24), Padding = new Padding(8) };
@@ -454,6 +454,6 @@ partial class MainForm : Form
         return btn;
     }
 
-    private static Color Darken(Color c, int a) =>
-        Color.FromArgb(Math.Max(0, c.R - a), Math.Max(0, c.G - a), Math.Max(0, c.B - a));
+    private static Color Darken(Color c, int amount) =>
+        Color.FromArgb(Math.Max(0, c.R - amount), Math.Max(0, c.G - amount), Math.Max(0, c.B - amount));
 }

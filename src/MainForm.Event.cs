@@ -187,17 +187,17 @@ partial class MainForm
                        Color.FromArgb(50, 18, 18));
 
         // ---- Country / check type ----
-        string cc = result.Country == MicrCountry.US
+        string countryText = result.Country == MicrCountry.US
             ? "🇺🇸  United States  (ANSI X9.27 / E-13B)"
             : "🇨🇦  Canada  (CPA Standard 006)";
-        string ct = result.CheckType switch
+        string checkTypeText = result.CheckType switch
         {
             MicrCheckType.Personal => "Personal cheque",
             MicrCheckType.Business => "Business cheque",
             _ => "",
         };
-        lblCountry.Text   = cc;
-        lblCheckType.Text = ct;
+        lblCountry.Text   = countryText;
+        lblCheckType.Text = checkTypeText;
         // The normalised line is shown through MicrSymbol.ToDisplay rather than as raw text.
         lblNormalized.Text = $"Normalised:  {MicrSymbol.ToDisplay(result.RawNormalized)}";
 
@@ -207,8 +207,8 @@ partial class MainForm
         {
             // Five spaces separate value and note; gridFields_CellClick relies on this exact
             // separator to strip the note when copying.
-            string note = string.IsNullOrEmpty(f.Note) ? f.Value : $"{f.Value}     ({f.Note})";
-            gridFields.Rows.Add(f.Name, note, "📋 Copy");
+            string valueText = string.IsNullOrEmpty(f.Note) ? f.Value : $"{f.Value}     ({f.Note})";
+            gridFields.Rows.Add(f.Name, valueText, "📋 Copy");
         }
 
         // ---- Errors ----
